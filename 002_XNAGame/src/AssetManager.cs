@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Storage;
 
 namespace XNAGame
 {
@@ -48,11 +46,10 @@ namespace XNAGame
             mTextures.Add(filename, spriteSheet);
 
             // Load the animation data file
-            string fullSpritePath = System.IO.Path.Combine(StorageContainer.TitleLocation, "Content\\" + filename + ".txt");
 
             // Every frame name across all sheets shares one dictionary, so a name repeated in any
             // sheet makes Add throw.
-            System.IO.StreamReader file = new System.IO.StreamReader(fullSpritePath);
+            System.IO.StreamReader file = new System.IO.StreamReader(TitleContainer.OpenStream("Content\\" + filename + ".txt"));
             while (!file.EndOfStream)
             {
                 string[] frameData = new string[6];

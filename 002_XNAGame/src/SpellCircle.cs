@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using LevelData;
+using Level;
 using System;
 using System.Collections.Generic;
 using XNAGame.Animations;
@@ -348,11 +348,7 @@ namespace XNAGame
             projectMatrix = Camera.GetProjectionMatrix();
             viewMatrix = Camera.GetViewMatrix();
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-            for (int i = 0; i < 16; ++i)
-            {
-                spriteBatch.GraphicsDevice.SamplerStates[i].MagFilter = TextureFilter.Point; //Enables pixelated graphics
-            }
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.PointClamp); //Point sampling enables pixelated graphics
             //Tell the state on top to draw
             GameStateManager.GameStates.Peek().Draw();
 
@@ -361,7 +357,7 @@ namespace XNAGame
             base.Draw(gameTime);
         }
 
-        public void DrawSprite(Sprite sprite, Color color, float depth)
+        public void DrawSprite(Sprite sprite, Color color, float depth = 0)
         {
             if (sprite == null)
                 return;
@@ -486,7 +482,7 @@ namespace XNAGame
         }
 
         // Use this to draw hud items
-        public void DrawSpriteScreenSpace(Sprite sprite, Color color, float depth)
+        public void DrawSpriteScreenSpace(Sprite sprite, Color color, float depth = 0)
         {
             if (sprite == null)
                 return;

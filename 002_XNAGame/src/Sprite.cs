@@ -17,7 +17,7 @@ namespace XNAGame
         public Color Color;
         public float Depth;
 
-        public Sprite(AnimationPlayer animation, Vector2 position, Vector2 scale, float rotation )
+        public Sprite(AnimationPlayer animation, Vector2 position, Vector2 scale, float rotation = 0)
         {
             SpriteAnimation = animation;
             Pos = position;

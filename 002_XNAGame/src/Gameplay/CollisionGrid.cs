@@ -33,7 +33,7 @@ namespace XNAGame.Gameplay
                 {
                     // The source rows are flipped so that index 0 is at the bottom, matching the
                     // upward Y of world space. data.DooDads must be at least 128 by 128.
-                    if(data.DooDads[j, GridSize - i - 1] == DooDads.SOLID)
+                    if(data.DooDads[j, GridSize - i - 1] == Level.DooDads.Log)
                     {
                         IsCollision[j, i] = true;
                     }

@@ -4,7 +4,7 @@ using XNAGame.Animations;
 namespace XNAGame.Gameplay
 {
     /// <summary>
-    /// Only TREE cells get a sprite; every other node holds null, so readers must check Sprite for
+    /// Only Log cells get a tree sprite; every other node holds null, so readers must check Sprite for
     /// null.
     /// </summary>
     public class DooDads
@@ -36,11 +36,11 @@ namespace XNAGame.Gameplay
                     Nodes[col, row] = new DooDadNode();
 
                     // The y flip and centring match Terrain, so each tree sits on its tile.
-                    if (data.DooDads[col, GridSize - row - 1] == Level.DooDads.TREE)
+                    if (data.DooDads[col, GridSize - row - 1] == Level.DooDads.Log)
                     {
                         Nodes[col, row].Sprite = new Sprite();
                         Sprite mySprite = Nodes[col, row].Sprite;
-                        mySprite.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                        mySprite.Color = Microsoft.Xna.Framework.Color.White;
 
                         // Same centring as Terrain: col 0 maps to -64.
                         mySprite.Pos.X = col * 1 - (1 * halfGridSize) / 2;

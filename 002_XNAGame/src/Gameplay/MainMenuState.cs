@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using XNAGame.Architexture;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
-using Architexture_Events;
 using XNAGame.Animations;
 using XNAGame.MenuItems;
-using XNAGame.Audio;
-using XNAGame.Graphics;
 
 namespace XNAGame.Gameplay
 {

@@ -267,7 +267,7 @@ namespace XNAGame.Gameplay
 
         public override void Draw()
         {
-            Microsoft.Xna.Framework.Graphics.Color color = new Microsoft.Xna.Framework.Graphics.Color(1f, 1f, 1f, 0.5f);
+            Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(1f, 1f, 1f, 0.5f);
             // Drawn translucent white for HurtTime frames after a hit.
             if (HurtTimer < HurtTime)
                 SpellCircle.Instance.DrawSprite(ObjectSprite, color);

@@ -192,15 +192,15 @@ namespace XNAGame.Gameplay
         }
 
         /// <summary>
-        /// Level sets the mineral row, clamped below MAX_MINERAL_LEVEL, and size grows as 0.9 +
+        /// Level sets the mineral row, clamped below SpellCircle.Levels, and size grows as 0.9 +
         /// log10(level): level 10 gives 1.9. Level must be at least 1, or the log is not finite.
         /// </summary>
         public void SetLevel(int level)
         {
             int mineralLevel = level;
-            if (level >= SpellCircle.MAX_MINERAL_LEVEL)
+            if (level >= SpellCircle.Levels)
             {
-                mineralLevel = SpellCircle.MAX_MINERAL_LEVEL - 1;
+                mineralLevel = SpellCircle.Levels - 1;
             }
 
             this.MineralProperties = SpellCircle.Instance.MineralTypes[mineralLevel, rand.Next(0, 60)];

@@ -65,7 +65,7 @@ namespace XNAGame.Gameplay
             WeakPoint = true;
 
             // This is just to protect us from going over the max level of minerals
-            level = Math.Min(level, SpellCircle.MAX_MINERAL_LEVEL - 1);
+            level = Math.Min(level, SpellCircle.Levels - 1);
 
             this.MineralLevel = level;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using XNAGame.Gameplay;
-using LevelData;
+using Level;
 using XNAGame.PhysicsObjects;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
@@ -125,7 +125,7 @@ namespace XNAGame.Gameplay
                     }
                 }
                 // If the wizard is within range, it aggros on the wizard
-                else if (actorList[i].ActorType == ACTOR_TYPES.WIZARD && Vector2.Distance(this.Position, actorList[i].Position) < AggroRadius && DirectionReset > DirectionResetTime)
+                else if (actorList[i].ActorType == ACTOR_TYPES.PLAYER && Vector2.Distance(this.Position, actorList[i].Position) < AggroRadius && DirectionReset > DirectionResetTime)
                 {
                     DirectionReset = 0.0f;
                     NeedNewDir = false;

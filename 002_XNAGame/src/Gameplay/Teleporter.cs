@@ -29,7 +29,7 @@ namespace XNAGame.Gameplay
             this.GameState = GameState;
             Position = new Vector2(0,0);
             Scale = new Vector2(1,1);
-            Color = Microsoft.Xna.Framework.Graphics.Color.White;
+            Color = Microsoft.Xna.Framework.Color.White;
             ObjectSprite = new Sprite(new AnimationPlayer(), Position,Scale , 0  );
             
             // The portal animation loops, so it never reaches the finished state.
@@ -49,7 +49,7 @@ namespace XNAGame.Gameplay
 
             // Only a player touching the portal starts the level change; any other actor is
             // ignored.
-            List<XNAGame.Gameplay.Actor> Actors = GameState.GameActors;
+            List<XNAGame.Actor> Actors = GameState.GameActors;
 
             for (int i =0; i < Actors.Count; i++)
             {

@@ -34,7 +34,7 @@ namespace XNAGame.Gameplay
 
                     Nodes[col, row].Sprites.Add(new Sprite());
                     Sprite mySprite = Nodes[col, row].Sprites[0];
-                    mySprite.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                    mySprite.Color = Microsoft.Xna.Framework.Color.White;
 
                     mySprite.Pos.X = col * 1 - (1 * halfGridSize) / 2;
                     mySprite.Pos.Y = row * 1 - (1 * halfGridSize) / 2;
@@ -105,31 +105,31 @@ namespace XNAGame.Gameplay
         }
 
         /// <summary>
-        /// Coordinates outside the grid read as NONE, which counts as neither grass nor dirt.
+        /// Coordinates outside the grid read as None, which counts as neither grass nor dirt.
         /// </summary>
         private Level.Terrain SafeGetTerrain(LevelData data, int x, int y)
         {
             if (x < 0 || x >= GridSize)
-                return Level.Terrain.NONE;
+                return Level.Terrain.None;
             if (y < 0 || y >= GridSize)
-                return Level.Terrain.NONE;
+                return Level.Terrain.None;
 
             return data.Terrain[x, y];
         }
 
         private bool IsGrass(Level.Terrain square)
         {
-            return square == Level.Terrain.GRASS;
+            return square == Level.Terrain.Grass;
         }
 
         private bool IsDirt(Level.Terrain square)
         {
-            return square == Level.Terrain.DIRT;
+            return square == Level.Terrain.Dirt;
         }
 
         /// <summary>
         /// Adds an inner-corner overlay when this cell and both orthogonal neighbours are grass but
-        /// the diagonal between them is dirt. Off-map diagonals read as NONE and never add one.
+        /// the diagonal between them is dirt. Off-map diagonals read as None and never add one.
         /// Several corners can apply to one cell.
         /// </summary>
         private void AddCornerPatches(List<Sprite> sprites, LevelData data, int x, int y)
