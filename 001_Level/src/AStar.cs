@@ -51,6 +51,7 @@ namespace Level
             initializeGrid(grid, gridWidth, gridHeight);
 
             Node node = NodeGrid[start.X, start.Y];
+            node.heuristicCost = Math.Abs(start.X - end.X) + Math.Abs(start.Y - end.Y);
             OpenList.Add(node);
 
 

@@ -20,12 +20,13 @@ namespace Level
 		};
 
         /// <summary>
-        /// Sums up to MaxOctave octaves per cell; octaves above 10 are clamped by the loop, and
+        /// Sums up to MaxOctave octaves per cell; octaves above 10 count as 10, and
         /// octaves of zero or less give an all-zero grid.
         /// </summary>
         public float[,] GeneratePerlinNoiseGrid(int width, int height, int octaves,int seed)
         {
             float[,] grid = new float[width, height];
+            octaves = Math.Min(octaves, MaxOctave);
 
             for (int y = 0; y < height; y++)
             {
