@@ -20,7 +20,7 @@ namespace Tests
     {
         public static readonly GameHost Instance = Start();
 
-        public readonly SpellCircle Game;
+        public new readonly SpellCircle Game;
         readonly ConcurrentQueue<Action> Work = new ConcurrentQueue<Action>();
         int FrameCount;
 
