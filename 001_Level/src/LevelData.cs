@@ -96,7 +96,7 @@ namespace Level
 
         public static LevelData LoadFromFile(string filename)
         {
-            Stream s = File.Open(filename, FileMode.Open);
+            using Stream s = File.Open(filename, FileMode.Open);
             BinaryFormatter bf = new BinaryFormatter();
             // The binder limits deserialization to the types listed below; any other type name in
             // the stream throws SerializationException.
