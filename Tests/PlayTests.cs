@@ -113,6 +113,19 @@ namespace Tests
 
             Assert.Contains(1, depths);
             Assert.Contains(0, depths);
+
+            // Keyboard aiming with no walking key held still sends the spell somewhere.
+            Host.Frames(40);
+            List<Vector2> positions = new List<Vector2>();
+            Host.Run(() => Host.Game.CurrentAimingStyle = SpellCircle.AimingStyle.Keyboard);
+            GameHost.Xdotool("keydown space");
+            for (int frame = 0; frame < 20; frame++)
+                positions.AddRange(Host.Run(() => game.GameActors.OfType<SpellParticle>().Select(p => p.Position).ToList()));
+            GameHost.Xdotool("keyup space");
+            Host.Run(() => Host.Game.CurrentAimingStyle = SpellCircle.AimingStyle.Mouse);
+
+            Assert.NotEmpty(positions);
+            Assert.All(positions, position => Assert.False(float.IsNaN(position.X) || float.IsNaN(position.Y)));
         }
 
         /// <summary>

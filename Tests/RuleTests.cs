@@ -2,6 +2,7 @@ using Level;
 using Microsoft.Xna.Framework;
 using XNAGame;
 using XNAGame.Animations;
+using XNAGame.Architexture;
 using XNAGame.Gameplay;
 using XNAGame.PhysicsObjects;
 using Xunit;
@@ -47,6 +48,7 @@ namespace Tests
             Assert.False(box.CheckCollision(Box(new Vector2(2.1f, 0.0f), 2.0f)));
             Assert.False(box.CheckCollision(Box(new Vector2(0.0f, 2.1f), 2.0f)));
             Assert.False(box.CheckCollision(new GameObject()));
+            Assert.Equal(new Vector2(2.0f, 3.0f), new AABB(new Vector2(2.0f, 3.0f), new Vector2(4.0f, 2.0f)).GetCenter());
         }
 
         static Frame Step(AnimationPlayer player, int updates)
@@ -80,6 +82,14 @@ namespace Tests
             Assert.Same(second, Step(once, 1));
             Assert.True(once.IsFinished());
             Assert.Same(second, Step(once, 3));
+
+            // Random order on a single frame keeps showing that frame.
+            Animation single = new Animation();
+            single.AddFrame(first, 1);
+            AnimationPlayer random = new AnimationPlayer();
+            random.PlayRandomFrames(true);
+            random.StartAnimation(true, single);
+            Assert.Same(first, Step(random, 5));
         }
 
         [Fact]
@@ -103,6 +113,30 @@ namespace Tests
                 Assert.Same(assets.GetFrame("GrassDUR"), Tile(terrain, 20, 20, 1));
                 Assert.Single(terrain.Nodes[10, 127 - 10].Sprites);
             });
+        }
+
+        class CountingState : GameState
+        {
+            public int Unloads;
+            public override void Load() { }
+            public override void Initialize() { }
+            public override void Update(GameTime gameTime) { }
+            public override void Draw() { }
+            public override void Unload() { Unloads++; }
+        }
+
+        [Fact]
+        public void ChangingStateUnloadsTheStateItReplaces()
+        {
+            GameStateManager manager = new GameStateManager();
+            CountingState replaced = new CountingState();
+            CountingState next = new CountingState();
+            manager.PushNewState(replaced);
+
+            manager.ChangeCurrentState(next);
+
+            Assert.Equal(1, replaced.Unloads);
+            Assert.Same(next, manager.GetTop());
         }
 
         static Frame Tile(XNAGame.Gameplay.Terrain terrain, int x, int y, int sprite)

@@ -74,7 +74,7 @@ namespace XNAGame.Animations
                     //make sure we don't repeat a frame
                     mFrameIndex = ( Rand.Next( RootAnimation.GetNumberOfFrames() - 1 ) );
 
-                    if( mFrameIndex >= oldFrame )
+                    if( mFrameIndex >= oldFrame && RootAnimation.GetNumberOfFrames() > 1 )
                         ++mFrameIndex; 
 
                     mCurrFrame = RootAnimation.GetAnimationFrame( mFrameIndex );

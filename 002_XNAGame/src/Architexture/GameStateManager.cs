@@ -31,7 +31,7 @@ namespace XNAGame.Architexture
         public void ChangeCurrentState(GameState newGameState)
         {
             // Replaces the top state; the new state is loaded before it is initialized.
-            this.GameStates.Pop();
+            this.GameStates.Pop().Unload();
             GameStates.Push(newGameState);
             newGameState.Load();
             newGameState.Initialize();

@@ -364,6 +364,12 @@ namespace XNAGame.Gameplay
             SpellTimeSinceLastFire = 0.0f;
 
             Vector2 direction = GetAttackDirection();
+            // With nothing to aim along (no walking key held, or opposite ones), the spell goes
+            // down, the way the standing wizard faces.
+            if (direction == Vector2.Zero)
+            {
+                direction = new Vector2(0.0f, -1.0f);
+            }
             // Normalising keeps spell speed independent of how far the mouse is from the player.
             direction.Normalize();
 
@@ -438,6 +444,7 @@ namespace XNAGame.Gameplay
                         {
                             Minerals[j] = ((Mineral)actors[i]).MineralProperties;
                             actors.Remove(actors[i]);
+                            i--;
                             mineralAdded = true;
                             break;
                         }
@@ -450,6 +457,7 @@ namespace XNAGame.Gameplay
                             {
                                 Inventory[j] = ((Mineral)actors[i]).MineralProperties;
                                 actors.Remove(actors[i]);
+                                i--;
                                 break;
                             }
                         }

@@ -63,7 +63,7 @@ namespace XNAGame.PhysicsObjects
 
         public Vector2 GetCenter()
         {
-            return new Vector2(Left, Top);
+            return new Vector2((Left + Right) / 2, (Top + Bottom) / 2);
         }
     }
 }
