@@ -151,6 +151,7 @@ namespace XNAGame.Gameplay
                     
                     // Each particle is consumed by the hit.
                     actors.Remove(actors[i]);
+                    i--;
                     // The test is strict: base health 5 minus exactly 5 damage leaves the shade
                     // alive at 0.
                     if (Health < 0)

@@ -99,6 +99,11 @@ namespace XNAGame.Gameplay
                 HurtTimer += frameTime;
             }
 
+            if (SoundTimer > 0.0f)
+            {
+                SoundTimer -= frameTime;
+            }
+
             Position += Direction * Speed * frameTime;
 
             List<Actor> enemyList = GameState.GameActors;
@@ -129,6 +134,7 @@ namespace XNAGame.Gameplay
 
                     // Remove hit bullet
                     enemyList.Remove(enemyList[e]);
+                    e--;
 
                     // Go through and make sure that all of the body parts are removed
                     // Plus leave a mineral for every body part

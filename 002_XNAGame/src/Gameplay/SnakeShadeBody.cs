@@ -54,7 +54,7 @@ namespace XNAGame.Gameplay
             Scale = new Vector2(0.9f, 0.9f);
             PhysicsShape = new PhysicsObjects.AABB(Position, new Vector2(Scale.X - 0.1f, Scale.Y - 0.1f));
 
-            // With scale 0.9 this is 0.9, but it is compared against a squared distance below.
+            // With scale 0.9 this is 0.9.
             MaxFollowingDistance = (Scale.X + Scale.Y) / 2.0f;
 
             Color = Color.Black;
@@ -104,6 +104,11 @@ namespace XNAGame.Gameplay
 
             HurtTimer += frameTime;
 
+            if (SoundTimer > 0.0f)
+            {
+                SoundTimer -= frameTime;
+            }
+
             if (Dying)
             {
                 // The staggered delay from DestroyTail runs before the fade timer starts.
@@ -135,7 +140,7 @@ namespace XNAGame.Gameplay
 
             //find out what the limit is of how far we can be away from the parent
             //if we exceed it, then correct our position forcefully
-            if (Vector2.DistanceSquared(Position, parentPos) > MaxFollowingDistance)
+            if (Vector2.Distance(Position, parentPos) > MaxFollowingDistance)
             {
                 Vector2 directionVect;
                 directionVect = Position - parentPos;
@@ -175,6 +180,7 @@ namespace XNAGame.Gameplay
 
                     // Remove hit bullet
                     enemyList.Remove(enemyList[e]);
+                    e--;
 
                     // End of dead check
                     if (Health <= 0.0f)

@@ -93,8 +93,6 @@ namespace XNAGame.Gameplay
                 // If it collided with a bullet, take that into account
                 if (CheckCollision(actorList[i]) && actorList[i].ActorType == ACTOR_TYPES.SPELL_PARTICLE)
                 {
-                    // Removing the particle shifts later actors down by one, so the actor after it
-                    // is skipped on this frame.
                     var p = (SpellParticle)actorList[i];
                     Health -= p.Damage;
 
@@ -111,6 +109,7 @@ namespace XNAGame.Gameplay
                     KnockBackVelocity *= KnockBackSpeed;
                     HurtTimer = 0;
                     actorList.Remove(actorList[i]);
+                    i--;
                     // Health must drop below zero, not to zero, so at base health 3 a spider
                     // survives a total of exactly 3 damage.
                     if (Health < 0)
