@@ -49,7 +49,7 @@ namespace XNAGame
 
             // Every frame name across all sheets shares one dictionary, so a name repeated in any
             // sheet makes Add throw.
-            System.IO.StreamReader file = new System.IO.StreamReader(TitleContainer.OpenStream("Content\\" + filename + ".txt"));
+            using System.IO.StreamReader file = new System.IO.StreamReader(TitleContainer.OpenStream("Content\\" + filename + ".txt"));
             while (!file.EndOfStream)
             {
                 string[] frameData = new string[6];

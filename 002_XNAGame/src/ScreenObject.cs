@@ -53,7 +53,6 @@ namespace XNAGame
 
         public override void Update(float frameTime)
         {
-            this.ObjectSprite.SpriteAnimation.Update();
             Vector2 temp = GetMouseCoordsScreenSpace();
             // Moves only while the mouse is inside the window; otherwise the cursor stays at its
             // last in-window spot.

@@ -424,9 +424,9 @@ namespace XNAGame
             scale.Y = (text.Scale.Y / Camera.ProjectionPlaneHeight) * windowRect.Height;
             position.Y = windowRect.Height - position.Y;
 
-            // Modifies pixel position to account for text length
+            // Centres the text on its position
             Vector2 textSize = Fonts["GameFont"].MeasureString(text.String);
-            position.X += textSize.X;
+            position.X -= textSize.X / 2;
 
             spriteBatch.DrawString(Fonts["GameFont"],
                 text.String,

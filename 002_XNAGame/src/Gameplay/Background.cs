@@ -21,9 +21,9 @@ namespace XNAGame.Gameplay
 
             SpellCircle.Instance.assets.LoadSpriteSheet("Grass");
             Animation GrassAnim = SpellCircle.Instance.assets.GetAnimation("Grass");
-            // Adds a frame every time a Background is built, since the animation is shared by
-            // name.
-            GrassAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("Grass"), 500);
+            // The animation is shared by name, so only the first Background adds its frame.
+            if (GrassAnim.GetNumberOfFrames() == 0)
+                GrassAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("Grass"), 500);
 
             // Set up Grid Squares
             for (int row = 0; row < GridSize; row++)

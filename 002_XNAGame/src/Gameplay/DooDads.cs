@@ -22,10 +22,12 @@ namespace XNAGame.Gameplay
             Nodes = new DooDadNode[GridSize, GridSize];
 
             Animation treeAnimation = SpellCircle.Instance.assets.GetAnimation("Tree");
-            treeAnimation.AddFrame(SpellCircle.Instance.assets.GetFrame("Tree"), 500);
+            if (treeAnimation.GetNumberOfFrames() == 0)
+                treeAnimation.AddFrame(SpellCircle.Instance.assets.GetFrame("Tree"), 500);
 
             Animation tileAnimation = SpellCircle.Instance.assets.GetAnimation("Tiles");
-            tileAnimation.AddFrame(SpellCircle.Instance.assets.GetFrame("Tiles"), 500);
+            if (tileAnimation.GetNumberOfFrames() == 0)
+                tileAnimation.AddFrame(SpellCircle.Instance.assets.GetFrame("Tiles"), 500);
 
             Animation blankTexture = SpellCircle.Instance.assets.GetAnimation("BlankTexture");
 

@@ -99,9 +99,8 @@ namespace XNAGame.Gameplay
 
         public void StartNewGame()
         {
-            // This pushes rather than replaces, so the game-over state stays underneath the new
-            // game.
-            SpellCircle.Instance.GameStateManager.PushNewState(new MainGameState());
+            // The new game replaces this game-over state.
+            SpellCircle.Instance.GameStateManager.ChangeCurrentState(new MainGameState());
         }
 
         public void TryToQuit()

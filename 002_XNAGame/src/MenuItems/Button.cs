@@ -19,7 +19,7 @@ namespace XNAGame.MenuItems
 
         private Sprite ButtonSprite;
 
-        private bool HasBeenCalled = false;
+        private static bool HasBeenCalled = false;
 
         Microsoft.Xna.Framework.Audio.Cue ClickSound;
 
