@@ -35,7 +35,7 @@ namespace XNAGame
 
         public Dictionary<string, SpriteFont> Fonts;
 
-        public MineralProperties[,] MineralTypes = new MineralProperties[15, 60];//real mineral types
+        public MineralProperties[,] MineralTypes = new MineralProperties[Levels, NumberOfMineralTypes];//real mineral types
         private Matrix viewMatrix;
         private Matrix projectMatrix;
 
@@ -289,11 +289,11 @@ namespace XNAGame
                     m.Damage = level;
                     if (level > 2 && level < 5)
                     {
-                        m.Homing = RandomFloat.GetRandomFloat(0f, 0.2f + .4f * level / 15);
+                        m.Homing = RandomFloat.GetRandomFloat(0f, 0.2f + .4f * level / Levels);
                     }
                     else if (level >= 5)
                     {
-                        m.Homing = RandomFloat.GetRandomFloat(.1f, .5f + .5f * level / 15);
+                        m.Homing = RandomFloat.GetRandomFloat(.1f, .5f + .5f * level / Levels);
                     }
                     m.Level = level;
                 }

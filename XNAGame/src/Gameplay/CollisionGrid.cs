@@ -25,7 +25,7 @@ namespace XNAGame.Gameplay
 
         public CollisionGrid(LevelData data)
         {
-            GridSize = 128;
+            GridSize = LevelData.MapSize;
             IsCollision = new bool[GridSize,GridSize];
             for(int i = 0; i < GridSize; ++i)
             {
@@ -145,7 +145,7 @@ namespace XNAGame.Gameplay
             //Used to find what array space this point corresponds to
             //These magic numbers exist because we are talking about
             //a 128 x 128 grid
-            float cellSize = 1;
+            float cellSize = SpellCircle.GridSquareSize;
             // Cell = x + 0.5 + 64, truncated toward zero. For example, x 0 maps to 64. Values just
             // below -64.5 also truncate to 0.
             int indexX = (int)(point.X / cellSize + cellSize / 2 + cellSize * GridSize / 2);

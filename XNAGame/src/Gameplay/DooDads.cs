@@ -10,14 +10,13 @@ namespace XNAGame.Gameplay
     public class DooDads
     {
         public Dictionary<Level.DooDads, DooDadTypeDetails> TerrainTypeLookup;
-        public int GridSize = 128;
+        public int GridSize = Level.LevelData.MapSize;
 
         public DooDadNode[,] Nodes;
 
         public DooDads(Level.LevelData data)
         {
-            GridSize = 128;
-            float halfGridSize = GridSize ;
+            GridSize = Level.LevelData.MapSize;
 
             Nodes = new DooDadNode[GridSize, GridSize];
 
@@ -45,8 +44,8 @@ namespace XNAGame.Gameplay
                         mySprite.Color = Microsoft.Xna.Framework.Color.White;
 
                         // Same centring as Terrain: col 0 maps to -64.
-                        mySprite.Pos.X = col * 1 - (1 * halfGridSize) / 2;
-                        mySprite.Pos.Y = row * 1 - (1 * halfGridSize) / 2;
+                        mySprite.Pos.X = col * SpellCircle.GridSquareSize - SpellCircle.GridSquareSize * GridSize / 2;
+                        mySprite.Pos.Y = row * SpellCircle.GridSquareSize - SpellCircle.GridSquareSize * GridSize / 2;
                         mySprite.Scale = new Microsoft.Xna.Framework.Vector2(1f, 1f);
                         mySprite.Rotation = 0;
                         mySprite.SpriteAnimation = new AnimationPlayer();

@@ -13,8 +13,7 @@ namespace XNAGame.Gameplay
     public class Inventory : ScreenObject
     {
         /// <summary>
-        /// Rows times Columns must stay 12, because the loops below use 12 directly and index
-        /// player.Inventory up to 11.
+        /// Rows times Columns must stay Player.MaxInvMinerals, one slot for each inventory entry.
         /// </summary>
         public const int Rows = 4;
         public const int Columns = 3;
@@ -37,7 +36,7 @@ namespace XNAGame.Gameplay
             ObjectSprite.SpriteAnimation.StartAnimation(true, SpellCircle.Instance.assets.GetAnimation("Inventory"));
 
             Minerals = new List<MenuMineral>();
-            for (int i = 0; i < 12; ++i)
+            for (int i = 0; i < Player.MaxInvMinerals; ++i)
             {
                 Minerals.Add(new MenuMineral());
             }
@@ -67,7 +66,7 @@ namespace XNAGame.Gameplay
             if(Keyboard.GetState().IsKeyDown(Keys.Q))
             {
                 base.Draw();
-                for(int i = 0; i < 12; ++i)
+                for(int i = 0; i < Player.MaxInvMinerals; ++i)
                 {
                     if(player.Inventory[i] != null)
                     {
@@ -86,7 +85,7 @@ namespace XNAGame.Gameplay
         {
             base.Update(frameTime);
             Vector2 mousePos = GetMouseCoordsScreenSpace();
-            for (int i = 0; i < 12; ++i)
+            for (int i = 0; i < Player.MaxInvMinerals; ++i)
             {
                 Minerals[i].Update(frameTime);
                 // Slots are re-read from player.Inventory every frame, so this array only mirrors

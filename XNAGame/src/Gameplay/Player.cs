@@ -106,9 +106,7 @@ namespace XNAGame.Gameplay
                 Health = MaxHealth;
             }
 
-            // The 5.0 here and in UpdateCollisions has to match MaxHealth, or the bar misreads the
-            // ratio.
-            LifeBar.SetLifeRatio(Health / 5.0f);
+            LifeBar.SetLifeRatio(Health / MaxHealth);
 
             // The counter stops at HurtTime + 1, which the check below treats as not hurt.
             if (HurtTimer <= HurtTime)
@@ -420,7 +418,7 @@ namespace XNAGame.Gameplay
                     {
                         Health -= 1;
                         HurtTimer = 0;
-                        LifeBar.SetLifeRatio(Health / 5.0f);
+                        LifeBar.SetLifeRatio(Health / MaxHealth);
                         // Pushes the player straight away from the enemy at KnockBackSpeed.
                         KnockBackVelocity = this.Position - actors[i].Position;
                         KnockBackVelocity.Normalize();

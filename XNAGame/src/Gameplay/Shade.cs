@@ -88,9 +88,8 @@ namespace XNAGame.Gameplay
             GameState = gameState;
 
             ActorType = ACTOR_TYPES.SHADE;
-            // Next's upper bound is exclusive, so this picks row 0–14 and column 0–59.
-            // MineralTypes must be at least 15x60.
-            MineralProperties = SpellCircle.Instance.MineralTypes[rand.Next(0,15), rand.Next(0,60)];
+            // Next's upper bound is exclusive, so this picks any row and column of MineralTypes.
+            MineralProperties = SpellCircle.Instance.MineralTypes[rand.Next(0,SpellCircle.Levels), rand.Next(0,SpellCircle.NumberOfMineralTypes)];
             
             Position = new Vector2(0, -.1f);
             Scale = new Vector2(BaseSpeed, BaseSpeed);
@@ -118,8 +117,8 @@ namespace XNAGame.Gameplay
 
             DirectionReset += frameTime;
 
-            // Stops counting at 6, one past HurtTime.
-            if(HurtTimer <= 5)
+            // Stops counting one past HurtTime.
+            if(HurtTimer <= HurtTime)
                 HurtTimer++;
 
             if (SoundTimer > 0.0f)
@@ -285,11 +284,11 @@ namespace XNAGame.Gameplay
         {
             int MineralLevel = level;
 
-            // Capped at 14, the last mineral row.
-            if (level >= 15)
-                MineralLevel = 14;
+            // Capped at the last mineral row.
+            if (level >= SpellCircle.Levels)
+                MineralLevel = SpellCircle.Levels - 1;
 
-            MineralProperties = SpellCircle.Instance.MineralTypes[MineralLevel, rand.Next(0, 60)];
+            MineralProperties = SpellCircle.Instance.MineralTypes[MineralLevel, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
 
             Scale = new Vector2(BaseSpeed + (float)Math.Log(level, 10), BaseSpeed + (float)Math.Log((float)level, 10));
             // The sprite gets the full scale before X is narrowed for collision.

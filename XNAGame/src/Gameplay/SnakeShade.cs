@@ -56,7 +56,7 @@ namespace XNAGame.Gameplay
             Scale = new Vector2(0.9f, 0.9f);
             PhysicsShape = new PhysicsObjects.AABB(Position, Scale);
             // A fresh head always carries a level-2 mineral until SetLevel changes it.
-            this.MineralProperties = SpellCircle.Instance.MineralTypes[2, rand.Next(0, 60)];
+            this.MineralProperties = SpellCircle.Instance.MineralTypes[2, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
         }
 
         public override void Update(float frameTime)
@@ -209,7 +209,7 @@ namespace XNAGame.Gameplay
                 mineralLevel = SpellCircle.Levels - 1;
             }
 
-            this.MineralProperties = SpellCircle.Instance.MineralTypes[mineralLevel, rand.Next(0, 60)];
+            this.MineralProperties = SpellCircle.Instance.MineralTypes[mineralLevel, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
             Scale = new Vector2(0.9f + (float)Math.Log((double)level, 10.0), 0.9f + (float)Math.Log((float)level, 10.0));
             ObjectSprite.Scale = Scale;
 

@@ -70,7 +70,7 @@ namespace XNAGame.Gameplay
             this.MineralLevel = level;
 
             // Get a new mineral
-            this.MineralProperties = SpellCircle.Instance.MineralTypes[level, rand.Next(0, 60)];
+            this.MineralProperties = SpellCircle.Instance.MineralTypes[level, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
             this.Color = MineralProperties.Color;
         }
 

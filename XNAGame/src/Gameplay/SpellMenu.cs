@@ -28,7 +28,7 @@ namespace XNAGame.Gameplay
             ObjectSprite.SpriteAnimation.StartAnimation(true, SpellCircle.Instance.assets.GetAnimation("SpellCircle"));
 
             ScreenMinerals = new List<MenuMineral>();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Player.MaxNumMinerals; i++)
             {
                 ScreenMinerals.Add(new MenuMineral());
             }
@@ -46,7 +46,7 @@ namespace XNAGame.Gameplay
             {
                 base.Draw();
 
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < Player.MaxNumMinerals; i++)
                 {
                     // Empty mineral slots are not drawn, so only held minerals show on the circle.
                     if (player.Minerals[i] != null)
@@ -63,7 +63,7 @@ namespace XNAGame.Gameplay
 
             Vector2 mousePos = GetMouseCoordsScreenSpace();
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Player.MaxNumMinerals; i++)
             {
                 ScreenMinerals[i].Update(frameTime);
                 // Re-synced from the player every frame, so the player's array is the source of

@@ -46,7 +46,7 @@ namespace XNAGame.Gameplay
         /// Starts above HurtTime so a new spider is not drawn or moved as hurt; a hit sets it to 0
         /// and it counts up once per frame, giving five frames of knockback.
         /// </summary>
-        private int HurtTimer = 6; //Spiders are hurt while this timer is below HurtTime
+        private int HurtTimer = HurtTime + 1; //Spiders are hurt while this timer is below HurtTime
         private const int HurtTime = 5;
         private Vector2 KnockBackVelocity;
         private float KnockBackSpeed = 5;
@@ -61,9 +61,8 @@ namespace XNAGame.Gameplay
         {
             GameState = gameState;
             ActorType = Actor.ACTOR_TYPES.SHADE;
-            // Upper bounds are exclusive, so this covers every level 0..14 and type 0..59 of the
-            // mineral table.
-            MineralProperties = SpellCircle.Instance.MineralTypes[rand.Next(0, 15), rand.Next(0, 60)];
+            // Upper bounds are exclusive, so this covers every level and type of the mineral table.
+            MineralProperties = SpellCircle.Instance.MineralTypes[rand.Next(0, SpellCircle.Levels), rand.Next(0, SpellCircle.NumberOfMineralTypes)];
             Position = new Vector2(0, -.1f);
             Scale = new Vector2(1.5f, 1.5f);
             Direction = GetRandomDirection();
@@ -220,7 +219,7 @@ namespace XNAGame.Gameplay
             {
                 tmpLevel = SpellCircle.Levels - 1;
             }
-            MineralProperties = SpellCircle.Instance.MineralTypes[tmpLevel, rand.Next(0, 60)];
+            MineralProperties = SpellCircle.Instance.MineralTypes[tmpLevel, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
             // Log base 10 of level: level 1 gives scale 1.5, level 10 gives 2.5. Level 0 gives
             // negative infinity.
             Scale = new Vector2(1.5f + (float)Math.Log(level, 10), 1.5f + (float)Math.Log(level, 10));

@@ -11,16 +11,13 @@ namespace XNAGame.Gameplay
     public class Terrain
     {
         public Dictionary<Level.Terrain, TerrainTypeDetails> TerrainTypeLookup;
-        public int GridSize = 128;
+        public int GridSize = LevelData.MapSize;
 
         public TerrainNode[,] Nodes;
 
         public Terrain(LevelData data)
         {
-            GridSize = 128;
-            // This holds the full GridSize; the halving happens where it is used. That puts col 0
-            // at -64 and col 127 at 63.
-            float halfGridSize = GridSize;
+            GridSize = LevelData.MapSize;
 
             Nodes = new TerrainNode[GridSize, GridSize];
 
@@ -36,8 +33,9 @@ namespace XNAGame.Gameplay
                     Sprite mySprite = Nodes[col, row].Sprites[0];
                     mySprite.Color = Microsoft.Xna.Framework.Color.White;
 
-                    mySprite.Pos.X = col * 1 - (1 * halfGridSize) / 2;
-                    mySprite.Pos.Y = row * 1 - (1 * halfGridSize) / 2;
+                    // Centred on the origin: col 0 sits at -64 and col 127 at 63.
+                    mySprite.Pos.X = col * SpellCircle.GridSquareSize - SpellCircle.GridSquareSize * GridSize / 2;
+                    mySprite.Pos.Y = row * SpellCircle.GridSquareSize - SpellCircle.GridSquareSize * GridSize / 2;
                     // Tiles are 1.1 wide on a spacing of 1, so neighbours overlap by 0.1.
                     mySprite.Scale = new Microsoft.Xna.Framework.Vector2(1.1f, 1.1f);
                     mySprite.Rotation = 0;
