@@ -22,8 +22,8 @@ namespace XNAGame.Gameplay
             if (!HasBeenCalled)
             {
                 SpellCircle.Instance.assets.LoadSpriteSheet("Mineral");
-                Animation spellCircleAnim = SpellCircle.Instance.assets.GetAnimation("Mineral");
-                spellCircleAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("Mineral"), 4);
+                Animation mineralAnim = SpellCircle.Instance.assets.GetAnimation("Mineral");
+                mineralAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("Mineral"), 4);
                 HasBeenCalled = true;
             }
 

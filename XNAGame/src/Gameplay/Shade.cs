@@ -69,17 +69,17 @@ namespace XNAGame.Gameplay
             if (!HasBeenCalled)
             {
                 SpellCircle.Instance.assets.LoadSpriteSheet("Shade");
-                Animation SpellCircleAnim = SpellCircle.Instance.assets.GetAnimation("ShadeAnimationLeft");
-                SpellCircleAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ShadeLeft"), 4);
+                Animation shadeAnim = SpellCircle.Instance.assets.GetAnimation("ShadeAnimationLeft");
+                shadeAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ShadeLeft"), 4);
 
-                SpellCircleAnim = SpellCircle.Instance.assets.GetAnimation("ShadeAnimationRight");
-                SpellCircleAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ShadeRight"), 4);
+                shadeAnim = SpellCircle.Instance.assets.GetAnimation("ShadeAnimationRight");
+                shadeAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ShadeRight"), 4);
 
-                SpellCircleAnim = SpellCircle.Instance.assets.GetAnimation("ShadeAnimationUp");
-                SpellCircleAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ShadeUp"), 4);
+                shadeAnim = SpellCircle.Instance.assets.GetAnimation("ShadeAnimationUp");
+                shadeAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ShadeUp"), 4);
 
-                SpellCircleAnim = SpellCircle.Instance.assets.GetAnimation("ShadeAnimationDown");
-                SpellCircleAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ShadeDown"), 4);
+                shadeAnim = SpellCircle.Instance.assets.GetAnimation("ShadeAnimationDown");
+                shadeAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ShadeDown"), 4);
 
                 HasBeenCalled = true;
 
@@ -92,7 +92,7 @@ namespace XNAGame.Gameplay
             MineralProperties = SpellCircle.Instance.MineralTypes[rand.Next(0,SpellCircle.Levels), rand.Next(0,SpellCircle.NumberOfMineralTypes)];
             
             Position = new Vector2(0, -.1f);
-            Scale = new Vector2(BaseSpeed, BaseSpeed);
+            Scale = new Vector2(1.5f, 1.5f);
 
             Direction = GetRandomDirection();
 
@@ -113,7 +113,7 @@ namespace XNAGame.Gameplay
             DIRECTIONS newDirection = 0;
             // Stays true unless the player chase re-aims this frame; only then may the random
             // wander pick run below.
-            bool ourDamned = true;
+            bool needNewDir = true;
 
             DirectionReset += frameTime;
 
@@ -175,12 +175,12 @@ namespace XNAGame.Gameplay
                     if (DirectionReset > DirectionResetTime)
                     {
                         DirectionReset = 0.0f;
-                        ourDamned = false;
+                        needNewDir = false;
 
-                        Vector2 Direction = actors[i].Position;
+                        Vector2 targetPosition = actors[i].Position;
 
-                        float x = Direction.X - Position.X;
-                        float y = Direction.Y - Position.Y;
+                        float x = targetPosition.X - Position.X;
+                        float y = targetPosition.Y - Position.Y;
 
                         if (Math.Abs(x) > Math.Abs(y))
                         {
@@ -206,7 +206,7 @@ namespace XNAGame.Gameplay
             // Wanders only when the timer has run out and no chase re-aim happened this frame.
             if ( DirectionReset > DirectionResetTime )
             {
-                if (ourDamned)
+                if (needNewDir)
                 {
                     DirectionReset = 0;
                     newDirection = GetRandomDirection();
@@ -250,8 +250,8 @@ namespace XNAGame.Gameplay
 
             // When SnapToGrid returns true, a new random direction is chosen and the timer
             // restarts.
-            bool myDamn = GameState.CollisionGrid.SnapToGrid(this);
-            if (myDamn)
+            bool snapped = GameState.CollisionGrid.SnapToGrid(this);
+            if (snapped)
             {
                 DirectionReset = 0;
                 newDirection = GetRandomDirection();
@@ -290,7 +290,7 @@ namespace XNAGame.Gameplay
 
             MineralProperties = SpellCircle.Instance.MineralTypes[MineralLevel, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
 
-            Scale = new Vector2(BaseSpeed + (float)Math.Log(level, 10), BaseSpeed + (float)Math.Log((float)level, 10));
+            Scale = new Vector2(1.5f + (float)Math.Log(level, 10), 1.5f + (float)Math.Log((float)level, 10));
             // The sprite gets the full scale before X is narrowed for collision.
             ObjectSprite.Scale = Scale;
             Health = BaseHealth + 10 * (level - 1);

@@ -168,20 +168,20 @@ namespace XNAGame.Gameplay
         /// </summary>
         private DIRECTIONS GetRandomDirection(DIRECTIONS notThis)
         {
-            int num = 0;
-            int same = -1;
+            int excludedCount = 0;
+            int excludedIndex = -1;
             if (notThis != DIRECTIONS.ANY)
             {
-                num = 1;
+                excludedCount = 1;
             
-                if ((notThis & DIRECTIONS.RIGHT) != 0) { same = 0; }
-                else if ((notThis & DIRECTIONS.LEFT) != 0){ same = 1; }
-                else if ((notThis & DIRECTIONS.UP) != 0) { same = 2; }
-                else if ((notThis & DIRECTIONS.DOWN) != 0) { same = 3; }
+                if ((notThis & DIRECTIONS.RIGHT) != 0) { excludedIndex = 0; }
+                else if ((notThis & DIRECTIONS.LEFT) != 0){ excludedIndex = 1; }
+                else if ((notThis & DIRECTIONS.UP) != 0) { excludedIndex = 2; }
+                else if ((notThis & DIRECTIONS.DOWN) != 0) { excludedIndex = 3; }
             }
 
-            int random = rand.Next(0, 4 - num);
-            if (same >= 0 && random >= same)
+            int random = rand.Next(0, 4 - excludedCount);
+            if (excludedIndex >= 0 && random >= excludedIndex)
             {
                 random++;
             }

@@ -92,8 +92,8 @@ namespace XNAGame.Gameplay
                 // If it collided with a bullet, take that into account
                 if (CheckCollision(actorList[i]) && actorList[i].ActorType == ACTOR_TYPES.SPELL_PARTICLE)
                 {
-                    var p = (SpellParticle)actorList[i];
-                    Health -= p.Damage;
+                    var particle = (SpellParticle)actorList[i];
+                    Health -= particle.Damage;
 
                     if (SoundTimer <= 0)
                     {
@@ -115,8 +115,8 @@ namespace XNAGame.Gameplay
                     {
                         actorList.Remove(this);
                         // Drop a crystal
-                        var o = new Mineral(Position, MineralProperties);
-                        actorList.Add(o);
+                        var mineral = new Mineral(Position, MineralProperties);
+                        actorList.Add(mineral);
                         // Returns before movement, since this spider is no longer in the actor
                         // list.
                         return;
@@ -186,10 +186,10 @@ namespace XNAGame.Gameplay
             {
                 Position += KnockBackVelocity * frameTime;
             }
-            var res = GameState.CollisionGrid.SnapToGrid(this);
+            var snapped = GameState.CollisionGrid.SnapToGrid(this);
 
             // Hitting a wall sends the spider off in a new random direction.
-            if (res)
+            if (snapped)
             {
                 DirectionReset = 0.0f;
                 NewDir = GetRandomDirection();
@@ -203,23 +203,23 @@ namespace XNAGame.Gameplay
 
         public override void Draw()
         {
-            var transparentPurple = new Color(1, 1, 1, .5f);
+            var translucentWhite = new Color(1, 1, 1, .5f);
             if (HurtTimer < HurtTime)
-                SpellCircle.Instance.DrawSprite(ObjectSprite, transparentPurple, 0);
+                SpellCircle.Instance.DrawSprite(ObjectSprite, translucentWhite, 0);
             else
                 SpellCircle.Instance.DrawSprite(ObjectSprite, Color, 0);
         }
 
         public void SetLevel(int level)
         {
-            var tmpLevel = level;
+            var mineralLevel = level;
             // Clamped so the mineral table index stays in range; the stat formulas below still use
             // the unclamped level.
             if (level >= SpellCircle.Levels)
             {
-                tmpLevel = SpellCircle.Levels - 1;
+                mineralLevel = SpellCircle.Levels - 1;
             }
-            MineralProperties = SpellCircle.Instance.MineralTypes[tmpLevel, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
+            MineralProperties = SpellCircle.Instance.MineralTypes[mineralLevel, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
             // Log base 10 of level: level 1 gives scale 1.5, level 10 gives 2.5. Level 0 gives
             // negative infinity.
             Scale = new Vector2(1.5f + (float)Math.Log(level, 10), 1.5f + (float)Math.Log(level, 10));

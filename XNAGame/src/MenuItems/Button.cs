@@ -29,14 +29,14 @@ namespace XNAGame.MenuItems
             {
                 SpellCircle.Instance.assets.LoadSpriteSheet("Button");
 
-                Animation SpellCircleAnim = SpellCircle.Instance.assets.GetAnimation("ButtonPressed");
-                SpellCircleAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ButtonPressed"), 4);
+                Animation buttonAnim = SpellCircle.Instance.assets.GetAnimation("ButtonPressed");
+                buttonAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ButtonPressed"), 4);
 
-                SpellCircleAnim = SpellCircle.Instance.assets.GetAnimation("ButtonNormal");
-                SpellCircleAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ButtonNormal"), 4);
+                buttonAnim = SpellCircle.Instance.assets.GetAnimation("ButtonNormal");
+                buttonAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ButtonNormal"), 4);
 
-                SpellCircleAnim = SpellCircle.Instance.assets.GetAnimation("ButtonMouseOver");
-                SpellCircleAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ButtonMouseOver"), 4);
+                buttonAnim = SpellCircle.Instance.assets.GetAnimation("ButtonMouseOver");
+                buttonAnim.AddFrame(SpellCircle.Instance.assets.GetFrame("ButtonMouseOver"), 4);
 
                 HasBeenCalled = true;
             }
