@@ -110,7 +110,7 @@ namespace Level
             // Cosine easing: t of 0 gives a, t of 1 gives b, and t of 0.5 gives their midpoint,
             // with zero slope at both ends.
             float f = t * (float)Math.PI;
-            float f2 = (1f - (float)Math.Cos((double)f)) / 2f;
+            float f2 = (1f - (float)Math.Cos(f)) / 2f;
             return a * (1f - f2) + b * f2;
         }
 

@@ -34,8 +34,6 @@ namespace XNAGame
         /// </summary>
         public void LoadSpriteSheet(String filename)
         {
-            GraphicsDevice graph = SpellCircle.Instance.GraphicsDevice;
-            
             // Check if we've loaded this one already.
             if (mTextures.ContainsKey(filename))
             {
@@ -52,10 +50,9 @@ namespace XNAGame
             using System.IO.StreamReader file = new System.IO.StreamReader(TitleContainer.OpenStream("Content\\" + filename + ".txt"));
             while (!file.EndOfStream)
             {
-                string[] frameData = new string[6];
                 string strFrameData = file.ReadLine();
 
-                frameData = strFrameData.Split(' ');
+                string[] frameData = strFrameData.Split(' ');
 
                 string frameName = frameData[0];
 

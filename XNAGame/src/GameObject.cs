@@ -56,7 +56,7 @@ namespace XNAGame
         /// </summary>
         protected Vector2 GetMouseCoordsWorldSpace()
         {
-            Microsoft.Xna.Framework.Vector2 tempCoords = GetMouseCoordsScreenSpace();
+            Vector2 tempCoords = GetMouseCoordsScreenSpace();
             Camera2D cam = SpellCircle.Instance.Camera;
 
             tempCoords.X *= cam.ProjectionPlaneWidth;
@@ -74,11 +74,11 @@ namespace XNAGame
         /// </summary>
         protected Vector2 GetMouseCoordsScreenSpace()
         {
-            Microsoft.Xna.Framework.Vector2 tempCoords = SpellCircle.Instance.Input.GetMouseCoords();
+            Vector2 tempCoords = SpellCircle.Instance.Input.GetMouseCoords();
             float width = SpellCircle.Instance.Window.ClientBounds.Width;
             float height = SpellCircle.Instance.Window.ClientBounds.Height;
 
-            Microsoft.Xna.Framework.Vector2 temp;
+            Vector2 temp;
             temp.X = (tempCoords.X / width) - 0.5f;
             temp.Y = -1.0f * ((tempCoords.Y / height) - 0.5f);
 

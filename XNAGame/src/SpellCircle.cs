@@ -456,13 +456,10 @@ namespace XNAGame
             Vector3 topLeft = new Vector3(-0.5f, 0.5f, 1);
             Vector3 topRight = new Vector3(0.5f, 0.5f, 1);
             Vector3 bottomLeft = new Vector3(-0.5f, -0.5f, 1);
-            Vector3 bottomRight = new Vector3(0.5f, -0.5f, 1);
 
-            Matrix transformMatrix = finalWorldMatrix;
-            topLeft = Vector3.Transform(topLeft, transformMatrix);
-            topRight = Vector3.Transform(topRight, transformMatrix);
-            bottomLeft = Vector3.Transform(bottomLeft, transformMatrix);
-            bottomRight = Vector3.Transform(bottomRight, transformMatrix);
+            topLeft = Vector3.Transform(topLeft, finalWorldMatrix);
+            topRight = Vector3.Transform(topRight, finalWorldMatrix);
+            bottomLeft = Vector3.Transform(bottomLeft, finalWorldMatrix);
 
             Rectangle rect = new Rectangle();
             rect.X = (int)(topLeft.X * windowRect.Width) + windowRect.Width / 2;
@@ -497,13 +494,10 @@ namespace XNAGame
             Vector3 topLeft = new Vector3(-0.5f, 0.5f, 1);
             Vector3 topRight = new Vector3(0.5f, 0.5f, 1);
             Vector3 bottomLeft = new Vector3(-0.5f, -0.5f, 1);
-            Vector3 bottomRight = new Vector3(0.5f, -0.5f, 1);
 
-            Matrix transformMatrix = finalWorldMatrix;
-            topLeft = Vector3.Transform(topLeft, transformMatrix);
-            topRight = Vector3.Transform(topRight, transformMatrix);
-            bottomLeft = Vector3.Transform(bottomLeft, transformMatrix);
-            bottomRight = Vector3.Transform(bottomRight, transformMatrix);
+            topLeft = Vector3.Transform(topLeft, finalWorldMatrix);
+            topRight = Vector3.Transform(topRight, finalWorldMatrix);
+            bottomLeft = Vector3.Transform(bottomLeft, finalWorldMatrix);
 
             Rectangle rect = new Rectangle();
             rect.X = (int)(topLeft.X * windowRect.Width) + windowRect.Width / 2;

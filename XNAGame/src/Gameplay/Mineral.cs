@@ -67,7 +67,7 @@ namespace XNAGame.Gameplay
             Text = new Text(mineralProperties.Level.ToString(), Position, Scale, 0.0f);
             // The level text uses the inverse colour so it stays readable on the mineral, e.g. red
             // (255,0,0) gets cyan (0,255,255).
-            Text.Color = new Color((byte)(255 - Color.R), (byte)(255 - Color.G), (byte)(255 - Color.B), (byte)255);
+            Text.Color = new Color(255 - Color.R, 255 - Color.G, 255 - Color.B, 255);
         }
 
         public override void Draw()

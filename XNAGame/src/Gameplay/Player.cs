@@ -289,13 +289,13 @@ namespace XNAGame.Gameplay
                 {
                     mineralPresent = true;
 
-                    float tempF = (float)(Minerals[i].Color.R) / 255.0f;
+                    float tempF = Minerals[i].Color.R / 255.0f;
                     red += tempF / numMinerals;
 
-                    tempF = (float)(Minerals[i].Color.G) / 255.0f;
+                    tempF = Minerals[i].Color.G / 255.0f;
                     green += tempF / numMinerals;
 
-                    tempF = (float)(Minerals[i].Color.B) / 255.0f;
+                    tempF = Minerals[i].Color.B / 255.0f;
                     blue += tempF / numMinerals;
 
                     depth += Minerals[i].RecursionDepth;

@@ -267,7 +267,7 @@ namespace XNAGame.Gameplay
 
         public override void Draw()
         {
-            Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(1f, 1f, 1f, 0.5f);
+            Color color = new Color(1f, 1f, 1f, 0.5f);
             // Drawn translucent white for HurtTime frames after a hit.
             if (HurtTimer < HurtTime)
                 SpellCircle.Instance.DrawSprite(ObjectSprite, color);
@@ -290,14 +290,14 @@ namespace XNAGame.Gameplay
 
             MineralProperties = SpellCircle.Instance.MineralTypes[MineralLevel, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
 
-            Scale = new Vector2(1.5f + (float)Math.Log(level, 10), 1.5f + (float)Math.Log((float)level, 10));
+            Scale = new Vector2(1.5f + (float)Math.Log(level, 10), 1.5f + (float)Math.Log(level, 10));
             // The sprite gets the full scale before X is narrowed for collision.
             ObjectSprite.Scale = Scale;
             Health = BaseHealth + 10 * (level - 1);
             Scale.X = Scale.X * .7f;
             Speed = BaseSpeed + (float)Math.Log(level, 2);
 
-            CrystalDropRate = 2f / (float)level;
+            CrystalDropRate = 2f / level;
 
             AggroRadius = BaseAggroRadius + (float)Math.Log(level, 5);
 

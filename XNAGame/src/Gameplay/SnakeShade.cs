@@ -49,9 +49,8 @@ namespace XNAGame.Gameplay
             ObjectSprite = new Sprite(new Animations.AnimationPlayer(), Position, Scale);
             ObjectSprite.SpriteAnimation.PlayRandomFrames(true);
             ObjectSprite.SpriteAnimation.StartAnimation(true, SpellCircle.Instance.assets.GetAnimation("SnakeShadeUp"));
-            int newDir;
             // All direction history starts on the same random direction.
-            CurrentDirection = SecondToLastDirection = LastDirection = newDir = (int)GetRandomDirection(DIRECTIONS.ANY);
+            CurrentDirection = SecondToLastDirection = LastDirection = (int)GetRandomDirection(DIRECTIONS.ANY);
             SetVectorDirection();
             Scale = new Vector2(0.9f, 0.9f);
             PhysicsShape = new PhysicsObjects.AABB(Position, Scale);
@@ -210,7 +209,7 @@ namespace XNAGame.Gameplay
             }
 
             this.MineralProperties = SpellCircle.Instance.MineralTypes[mineralLevel, rand.Next(0, SpellCircle.NumberOfMineralTypes)];
-            Scale = new Vector2(0.9f + (float)Math.Log((double)level, 10.0), 0.9f + (float)Math.Log((float)level, 10.0));
+            Scale = new Vector2(0.9f + (float)Math.Log(level, 10.0), 0.9f + (float)Math.Log(level, 10.0));
             ObjectSprite.Scale = Scale;
 
             // For level 1 or more, 1 - level is at most 0, so speed is always set to 1.

@@ -189,7 +189,7 @@ namespace XNAGame.Gameplay
                         continue;
                     }
 
-                    Matrix rotationMatrix = Matrix.CreateRotationZ(((float)angle / 180) * (float)Math.PI);
+                    Matrix rotationMatrix = Matrix.CreateRotationZ((angle / 180) * (float)Math.PI);
                     Vector2 newDirection = Vector2.TransformNormal(Direction, rotationMatrix);
                     newDirection.Normalize();
 
@@ -198,7 +198,7 @@ namespace XNAGame.Gameplay
                     // Children keep the parent's LifeSpan and get half its SinAmplitude.
                     // RecursionBreadth, SpreadAngle, Speed, SpeedRamp and Sinusoidal are not
                     // copied, so children use the defaults.
-                    newParticle.LifeSpan = LifeSpan * 4f / 4f;
+                    newParticle.LifeSpan = LifeSpan;
                     newParticle.Direction = newDirection;
                     newParticle.Position = Position;
                     newParticle.ObjectSprite.Pos = Position;

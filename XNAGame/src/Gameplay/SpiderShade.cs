@@ -173,13 +173,13 @@ namespace XNAGame.Gameplay
                 {
                     finalSpeed = Speed;
                 }
-                if ((Direction == DIRECTIONS.RIGHT))
+                if (Direction == DIRECTIONS.RIGHT)
                     Position.X += finalSpeed * frameTime;
-                if ((Direction == DIRECTIONS.LEFT))
+                if (Direction == DIRECTIONS.LEFT)
                     Position.X -= finalSpeed * frameTime;
-                if ((Direction == DIRECTIONS.UP))
+                if (Direction == DIRECTIONS.UP)
                     Position.Y += finalSpeed * frameTime;
-                if ((Direction == DIRECTIONS.DOWN))
+                if (Direction == DIRECTIONS.DOWN)
                     Position.Y -= finalSpeed * frameTime;
             }
             else
