@@ -9,7 +9,7 @@ namespace XNAGame.Gameplay
     /// </summary>
     public class DooDads
     {
-        public Dictionary<Level.DooDads, DooDadTypeDetails> TerrainTypeLookup;
+        public Dictionary<Level.DooDads, DooDadTypeDetails> DooDadTypeLookup;
         public int GridSize = Level.LevelData.MapSize;
 
         public DooDadNode[,] Nodes;

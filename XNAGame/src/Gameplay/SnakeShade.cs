@@ -105,15 +105,15 @@ namespace XNAGame.Gameplay
 
             Position += Direction * Speed * frameTime;
 
-            List<Actor> enemyList = GameState.GameActors;
+            List<Actor> actors = GameState.GameActors;
             // Collision checks
-            for (int e = 0; e < enemyList.Count; e++)
+            for (int e = 0; e < actors.Count; e++)
             {
                 // This can be made more efficient at the expense of list size
-                if (enemyList[e].ActorType == ACTOR_TYPES.SPELL_PARTICLE &&
-                    CheckCollision(enemyList[e]))
+                if (actors[e].ActorType == ACTOR_TYPES.SPELL_PARTICLE &&
+                    CheckCollision(actors[e]))
                 {
-                    SpellParticle hitParticle = (SpellParticle)enemyList[e];
+                    SpellParticle hitParticle = (SpellParticle)actors[e];
                     if (WeakPoint)
                     {
                         Health -= hitParticle.Damage;
@@ -132,7 +132,7 @@ namespace XNAGame.Gameplay
                     }
 
                     // Remove hit bullet
-                    enemyList.Remove(enemyList[e]);
+                    actors.Remove(actors[e]);
                     e--;
 
                     // Go through and make sure that all of the body parts are removed
@@ -145,10 +145,10 @@ namespace XNAGame.Gameplay
                             Child.DestroyTail(Child);
                             Child = null;
                         }
-                        enemyList.Remove(this);
+                        actors.Remove(this);
                         // Generate a mineral where the body part died
                         Actor mineral = new Mineral(Position, this.MineralProperties);
-                        enemyList.Add(mineral);
+                        actors.Add(mineral);
 
                         ShadeSounds = SpellCircle.Instance.SoundBank.GetCue("ShadeDeath");
                         ShadeSounds.Play();

@@ -150,17 +150,17 @@ namespace XNAGame.Gameplay
                 Position = parentPos + directionVect * MaxFollowingDistance;
             }
 
-            List<Actor> enemyList = GameState.GameActors;
+            List<Actor> actors = GameState.GameActors;
             // Collision checks
-            for (int e = 0; e < enemyList.Count; e++)
+            for (int e = 0; e < actors.Count; e++)
             {
                 // This can be made more efficient at the expense of list size
-                if (enemyList[e].ActorType == ACTOR_TYPES.SPELL_PARTICLE &&
-                    CheckCollision(enemyList[e]))
+                if (actors[e].ActorType == ACTOR_TYPES.SPELL_PARTICLE &&
+                    CheckCollision(actors[e]))
                 {
                     // A particle is consumed even when it hits a non-weak segment, so body
                     // segments block spells.
-                    SpellParticle hitParticle = (SpellParticle)enemyList[e];
+                    SpellParticle hitParticle = (SpellParticle)actors[e];
                     if (WeakPoint)
                     {
                         Health -= hitParticle.Damage;
@@ -179,7 +179,7 @@ namespace XNAGame.Gameplay
                     }
 
                     // Remove hit bullet
-                    enemyList.Remove(enemyList[e]);
+                    actors.Remove(actors[e]);
                     e--;
 
                     // End of dead check
@@ -195,7 +195,7 @@ namespace XNAGame.Gameplay
                         // This guy needs to become the new weak point
                         MakeNewWeakPoint(this, 0, WeakPointStep);
 
-                        enemyList.Remove(this);
+                        actors.Remove(this);
 
                         // Each killed segment speeds the head up, capped at 8.
                         Head.Speed++;
@@ -206,7 +206,7 @@ namespace XNAGame.Gameplay
 
                         // Generate a mineral where the body part died
                         Actor mineral = new Mineral(Position, this.MineralProperties);
-                        enemyList.Add(mineral);
+                        actors.Add(mineral);
                         
                         ShadeSounds = SpellCircle.Instance.SoundBank.GetCue("ShadeDeath");
                         ShadeSounds.Play();
